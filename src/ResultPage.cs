@@ -18,7 +18,21 @@ public class ResultPage : MonoBehaviour {
     
     public void ShareOnSNS()
     {
-
+        string url = System.Uri.EscapeDataString(GM.GetStringData(GM.SKV.applinkUrl));
+        if (ShareOnSNSName == "Facebook")
+        {
+            Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u=" + url);
+            GM.AddDiamond("ShareOnFacebook", 7);
+        }
+        else if (ShareOnSNSName == "Twitter")
+        {
+            Application.OpenURL("https://twitter.com/intent/tweet?url=" + url);
+        }
+        else if (ShareOnSNSName == "GogglePlus")
+        {
+            Application.OpenURL("https://plus.google.com/share?url=" + url);
+        }
+        ShareOn.interactable = false;
     }
 
     public void GoNextLevel()

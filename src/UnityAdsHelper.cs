@@ -7,6 +7,7 @@ public class UnityAdsHelper : MonoBehaviour
     [SerializeField]
     bool testMode;
     public GameObject ADBonusView;
+    public GameManager GM;
     [SerializeField]
     string androidGameID = "YOUR_ANDROID_GAME_ID";
     [SerializeField]
@@ -43,6 +44,7 @@ public class UnityAdsHelper : MonoBehaviour
 		switch (result) {
 		case ShowResult.Finished:
 			Debug.Log("The ad was successfully shown.");
+			GM.AddDiamond("AdBonus", 7);
 			ADBonusView.SetActive(true);
 			break;
 		case ShowResult.Skipped:

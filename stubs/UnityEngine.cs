@@ -266,6 +266,7 @@ namespace UnityEngine
         public static bool quitCalled;
 
         public static void Quit() { quitCalled = true; }
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
     }
 
     // The engine's clock and player loop, driven by the host: a frame runs pending Starts, the Update

@@ -35,4 +35,20 @@ public class GameTests : IDisposable
         Assert.Equal("Clear", Saved().dicStageSaveData["LV01"].LevelState);
         Assert.Equal("Playing", Saved().dicStageSaveData["LV02"].LevelState);
     }
+
+    [Fact]
+    public void SharingOnFacebookAddsSevenDiamondsOnce()
+    {
+        Host host = Play("start", "play", "level 1", "key 2", "key 7", "key 4", "open", "share", "share");
+        Assert.Equal(17, Saved().dicPlayerSaveData["PLAYER"].Diamond);
+        Assert.False(host.Get<UnityEngine.UI.Button>("ResultPage/ShareOn").interactable);
+    }
+
+    [Fact]
+    public void AFinishedAdAddsSevenDiamondsAndShowsTheBonus()
+    {
+        Host host = Play("start", "ad");
+        Assert.Equal(17, Saved().dicPlayerSaveData["PLAYER"].Diamond);
+        Assert.True(host.Find("ADBonusView").activeSelf);
+    }
 }
