@@ -20,7 +20,7 @@ public class Host
     {
         // A new run of the app: the scripts' static fields start empty.
         foreach (FieldInfo f in typeof(GameManager).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)))
-            if (!f.IsLiteral && !f.IsInitOnly && !f.DeclaringType.ContainsGenericParameters) f.SetValue(null, null);
+            if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
         folder = Path.GetFullPath(folder);
         Directory.CreateDirectory(folder);
         Application.dataPath = folder + "/Assets";
@@ -201,24 +201,26 @@ public class Host
         on.SetActive(true);
     }
 
+    static readonly string[] Closable = { "Notice", "ResultPage", "ChargeDiaPage", "ADBonusView", "AllStageClearObj", "LoadingPage" };
+
     // Does what the command's button does; false when the session ends.
     public bool Do(string line)
     {
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) return true;
         string arg = w.Length > 1 ? w[1] : "";
         var inGame = Get<InGamePage>("InGamePage");
         var solution = Get<SolutionPage>("SolutionPage");
         var result = Get<ResultPage>("ResultPage");
         var select = Get<SelectPage>("SelectPage");
         var shop = Get<InAppPurchaser>("ChargeDiaPage");
-        if (w.Length == 0) return true;
         if (inGame == null && w[0] != "start" && w[0] != "wait" && w[0] != "escape" && w[0] != "quit") return Tap(null, null);
         switch (w[0])
         {
             case "start": return Tap(Get<Splash>("Splash"), () => Get<Splash>("Splash").LoadSceneGame());
             case "play": return Tap(Get<StartPage>("StartPage"), () => Switch(Find("StartPage"), select.gameObject));
             case "sound": return Tap(Get<Sound>("GameManager"), () => Get<Sound>("GameManager").SoundSwap());
-            case "close": return Tap(Get<Transform>(arg), () => Find(arg).SetActive(false));
+            case "close": return Tap(Array.IndexOf(Closable, arg) < 0 ? null : Get<Transform>(arg), () => Find(arg).SetActive(false));
             case "page":
                 return arg == "next" ? Tap(select, select.NextPage, select.nextPageButton) : Tap(select, select.PrevPage, select.prevPageButton);
             case "level":
@@ -240,7 +242,7 @@ public class Host
                 return arg == "next" ? Tap(solution, solution.NextPage, solution.NextPageButton) : Tap(solution, solution.PrePage, solution.PrePageButton);
             case "shop": return Tap(Get<GameManager>("GameManager"), () => Find("ChargeDiaPage").SetActive(true));
             case "buy":
-                string id = arg == "small" ? InAppPurchaser.productId1 : arg == "medium" ? InAppPurchaser.productId2 : InAppPurchaser.productId3;
+                string id = arg == "small" ? InAppPurchaser.productId1 : arg == "medium" ? InAppPurchaser.productId2 : arg == "large" ? InAppPurchaser.productId3 : arg;
                 return Tap(shop, () => shop.BuyProductID(id));
             case "restore": return Tap(shop, shop.RestorePurchase);
             case "ad": return Tap(Get<UnityAdsHelper>("GameManager"), () => Get<UnityAdsHelper>("GameManager").ShowRewardedAd());
@@ -248,7 +250,8 @@ public class Host
                 Input.Hold(KeyCode.Escape);
                 return Settle();
             case "wait":
-                for (double end = Engine.time + double.Parse(arg); Engine.time < end - 1e-6;) Engine.Frame();
+                double.TryParse(arg, out double seconds);
+                for (double end = Engine.time + seconds; Engine.time < end - 1e-6;) Engine.Frame();
                 return Settle();
             case "quit": return false;
             default:

@@ -274,7 +274,7 @@ namespace UnityEngine
     public static class Engine
     {
         internal const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        public const float FrameTime = 1f / 60;
+        const double FrameTime = 1.0 / 60;
 
         internal class Routine { public MonoBehaviour owner; public IEnumerator body; public double at; public int frame; public bool nextFrame; }
         internal class Repeat { public MonoBehaviour owner; public string method; public double at; public float rate; }
