@@ -293,12 +293,12 @@ namespace UnityEngine
         {
             time += FrameTime;
             frameCount++;
-            foreach (MonoBehaviour b in Live(behaviours).Where(b => !b.started))
+            foreach (MonoBehaviour b in Live().Where(b => !b.started))
             {
                 b.started = true;
                 Call(b, "Start");
             }
-            foreach (MonoBehaviour b in Live(behaviours).Where(b => b.started))
+            foreach (MonoBehaviour b in Live().Where(b => b.started))
                 Call(b, "Update");
             foreach (Routine r in routines.Where(r => r.frame < frameCount && Due(r.at)).ToList())
             {
@@ -321,9 +321,9 @@ namespace UnityEngine
 
         static bool Due(double at) { return at <= time + 1e-6; }
 
-        static List<MonoBehaviour> Live(List<MonoBehaviour> list)
+        static List<MonoBehaviour> Live()
         {
-            return list.Where(b => b.awoken && b.gameObject.activeInHierarchy).ToList();
+            return behaviours.Where(b => b.awoken && b.gameObject.activeInHierarchy).ToList();
         }
 
         internal static void Resume(Routine r)
