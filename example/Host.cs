@@ -247,7 +247,8 @@ public class Host
             case "restore": return Tap(shop, shop.RestorePurchase);
             case "ad": return Tap(Get<UnityAdsHelper>("GameManager"), () => Get<UnityAdsHelper>("GameManager").ShowRewardedAd());
             case "escape":
-                Input.Hold(KeyCode.Escape);
+                // A press of the back key lasts a few frames.
+                for (int frame = 0; frame < 6; frame++) { Input.Hold(KeyCode.Escape); Engine.Frame(); }
                 return Settle();
             case "wait":
                 double.TryParse(arg, out double seconds);

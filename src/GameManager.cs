@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour {
         
         if (Application.platform == RuntimePlatform.Android)
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 if (QuitMsgPopup.activeSelf == false)
                 {

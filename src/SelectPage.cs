@@ -150,6 +150,7 @@ public class SelectPage : MonoBehaviour {
 					break;
 				default:
 						Debug.Log ("Not exsit LevelState :" + level_State );
+						newLevelSlot = null;
 						break;
 				}
 

@@ -23,7 +23,10 @@ public class UnityAdsHelper : MonoBehaviour
 
 
 
-		gameId = androidGameID;
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+			gameId = iosGameID;
+		else
+			gameId = androidGameID;
 
         if (Advertisement.isSupported && !Advertisement.isInitialized)
         {

@@ -250,12 +250,13 @@ namespace UnityEngine
 
     public static class Input
     {
-        static HashSet<KeyCode> held = new HashSet<KeyCode>();
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        static HashSet<KeyCode> held = new HashSet<KeyCode>(), heldBefore = new HashSet<KeyCode>();
+        // True only in the frame in which the key went down.
+        public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !heldBefore.Contains(key); }
 
         // Host: the key is held down for the next frame only.
         public static void Hold(KeyCode key) { held.Add(key); }
-        internal static void Release() { held.Clear(); }
+        internal static void Release() { heldBefore = held; held = new HashSet<KeyCode>(); }
     }
 
     public static class Application

@@ -206,6 +206,7 @@ public class GameTests : IDisposable
     [Fact]
     public void BackKeyOnAndroidAsksOnceThenQuits()
     {
+        // Each escape holds the key for a few frames: a press that outlasts a frame must not quit.
         Host host = PlayOn(true, "start", "escape");
         Assert.Contains("GameManager/QuitMsgPopup/QuitMsgText: Press back again to quit.", host.Screen());
         host.Do("wait 3");
