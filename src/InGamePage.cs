@@ -102,7 +102,7 @@ public class InGamePage : MonoBehaviour {
         Clue1stText.text = GM.GetStringData(GM.SKV.MS_1stClue);
     }
 
-    void Set2ndSlue()
+    void Set2ndClue()
     {
         Clue2ndIMG.sprite = Resources.Load<Sprite>("Clue2nd/" + GM.XB.dicStageList[lvID].Clue02ID);
         Clue2ndText.text = GM.GetStringData(GM.SKV.MS_2stClue);
@@ -110,7 +110,7 @@ public class InGamePage : MonoBehaviour {
 
     void SetBottomNav()
     {
-        bnLevelNameText.text = GM.GetStringData(GM.XB.dicStageList[lvID].LevelNameID); ;
+        bnLevelNameText.text = GM.GetStringData(GM.XB.dicStageList[lvID].LevelNameID);
         bnDoorLockText.text = GM.GetStringData(GM.SKV.MS_DoorLock);
         bnMainCodeText.text = GM.GetStringData(GM.SKV.MS_MainCode);
         bnClue1stText.text = GM.GetStringData(GM.SKV.MS_1stClue);
@@ -135,7 +135,7 @@ public class InGamePage : MonoBehaviour {
         SetDoorLock();
         SetMainCode();
         Set1StClue();
-        Set2ndSlue();
+        Set2ndClue();
         SetBottomNav();
     }
     

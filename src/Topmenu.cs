@@ -19,12 +19,12 @@ public class Topmenu : MonoBehaviour {
     //탑 메뉴 IQ레벨과 다이아몬드 개수 표시
     public void SetTopMenu()
     {
-        int intIqPoint = GM.SDB.dicPlayerSaveData[GM.SKV.PlayerKey].Diamond;
+        int intDiamond = GM.SDB.dicPlayerSaveData[GM.SKV.PlayerKey].Diamond;
 
 		string curIQLevel = GM.SDB.dicPlayerSaveData[GM.SKV.PlayerKey].IQLevel;
 
 		IQnameText.text = GM.GetStringData(GM.XB.dicIQList [curIQLevel].IQStringID);
-        DiamondText.text = intIqPoint.ToString();
+        DiamondText.text = intDiamond.ToString();
 
         //사운드 아이콘 세팅
         SD.SetSound();
