@@ -80,7 +80,7 @@ public class InGamePage : MonoBehaviour {
         SolutionText.text = GM.GetStringData(GM.SKV.MS_Solution);
         OpenText.text = GM.GetStringData(GM.SKV.MS_Open);
 
-        PasswordText.GetComponent<Text>().color = Color.white;
+        PasswordText.color = Color.white;
         foreach (char chrNum in passNum)
         {
             PasswordText.text += "?";
@@ -141,7 +141,7 @@ public class InGamePage : MonoBehaviour {
     
     public void InputPassword(string str)
     {
-        PasswordText.GetComponent<Text>().color = Color.white;
+        PasswordText.color = Color.white;
 
         if (inputPassNum.Length < passNum.Length)
         {
@@ -164,7 +164,7 @@ public class InGamePage : MonoBehaviour {
         if (inputPassNum.Length <= 0)
         {
             inputPassNum = "";
-            PasswordText.GetComponent<Text>().color = Color.white;
+            PasswordText.color = Color.white;
             PasswordText.text = "";
 
             foreach (char chrNum in passNum)

@@ -67,12 +67,10 @@ public class ResultPage : MonoBehaviour {
 
     void SetResult()
     {
-        string str = string.Empty;
         ResultText.text = GM.GetStringData(GM.SKV.MS_Result);
 
-        str = GM.GetStringData(GM.XB.dicStageList[GM.current_Level].LevelNameID) + " " + GM.GetStringData(GM.SKV.MS_D_Clear) + "\n";
-        int iRandom = 1;
-        iRandom = Random.Range(1, 4);
+        string str = GM.GetStringData(GM.XB.dicStageList[GM.current_Level].LevelNameID) + " " + GM.GetStringData(GM.SKV.MS_D_Clear) + "\n";
+        int iRandom = Random.Range(1, 4);
         if (iRandom == 1)
         {
             str += GM.GetStringData(GM.SKV.MS_D_Result01);

@@ -182,8 +182,7 @@ public class SaveDataToBinary : MonoBehaviour {
 			FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read); 
 			StreamReader sr = new StreamReader(fileStream);
 			
-			string s = null;
-			s = sr.ReadLine();
+			string s = sr.ReadLine();
 			
 			sr.Close(); 
 			fileStream.Close(); 

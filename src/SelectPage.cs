@@ -107,7 +107,7 @@ public class SelectPage : MonoBehaviour {
 		//페이지 및 인스턴스 프리팹을 이용해서 스테이지 생성
 		
 		
-		newGrid = Instantiate(StageGrid) as GameObject;
+		newGrid = Instantiate(StageGrid);
 		newGrid.SetActive(true);
 		newGrid.transform.SetParent(ScrollViewport.transform, false);
 		
@@ -133,20 +133,20 @@ public class SelectPage : MonoBehaviour {
 				//상태에 따른 레벨 슬롯 입력.
 				switch (level_State) {
 				case ("Playing"):
-					newLevelSlot = Instantiate (CurrentLevelSlot) as GameObject;
+					newLevelSlot = Instantiate (CurrentLevelSlot);
                     currentPageNum = keycountValue / 10;
                     currentPageNum = Convert.ToSingle(System.Math.Ceiling(currentPageNum));
 
                         break;
 				case ("Clear"):
-					newLevelSlot = Instantiate (CompleteLevelSlot) as GameObject;
+					newLevelSlot = Instantiate (CompleteLevelSlot);
 					clearLevelTNum++;
 					break;
 				case ("Lock"):
-					newLevelSlot = Instantiate (LockedLevelSlot) as GameObject;
+					newLevelSlot = Instantiate (LockedLevelSlot);
 					break;
 				case ("CommingSoon"):
-					newLevelSlot = Instantiate (CommingSoonLevelSlot) as GameObject;
+					newLevelSlot = Instantiate (CommingSoonLevelSlot);
 					break;
 				default:
 						Debug.Log ("Not exsit LevelState :" + level_State );
@@ -172,7 +172,7 @@ public class SelectPage : MonoBehaviour {
 							
 							//11페이지 이상 뷰 생성 방지
 							if (createPageCount <= totalPageNum) {
-								newGrid = Instantiate (StageGrid) as GameObject;
+								newGrid = Instantiate (StageGrid);
 								newGrid.SetActive (true);
 								newGrid.transform.SetParent (ScrollViewport.transform, false);
 							}
@@ -245,7 +245,7 @@ public class SelectPage : MonoBehaviour {
 
 		scrollWidth = ScrollViewport.GetComponent<RectTransform>().sizeDelta.x;
 
-		childSpacingValue = ScrollViewport.transform.GetComponent<HorizontalLayoutGroup>().spacing;
+		childSpacingValue = ScrollViewport.GetComponent<HorizontalLayoutGroup>().spacing;
 
 
 		childWidthValue = ( scrollWidth - (childSpacingValue * (totalPageNum-1)) ) / totalPageNum;
@@ -256,7 +256,7 @@ public class SelectPage : MonoBehaviour {
 		Debug.Log(curNum);
 		Debug.Log (-((curNum-1) * childWidthValue + (childSpacingValue*(curNum-1)))) ;
 		
-		ScrollViewport.gameObject.GetComponent<RectTransform> ().anchoredPosition = new Vector2(-((curNum-1) * childWidthValue + (childSpacingValue*(curNum-1)))  , -62);
+		ScrollViewport.GetComponent<RectTransform> ().anchoredPosition = new Vector2(-((curNum-1) * childWidthValue + (childSpacingValue*(curNum-1)))  , -62);
 	}
 
     public void NextPage()

@@ -125,7 +125,6 @@ namespace UnityEngine
 
         public bool activeSelf { get; internal set; } = true;
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeInHierarchy
         {
             get { return !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
