@@ -46,9 +46,6 @@ public class SelectPage : MonoBehaviour {
 	float currentPageNum;
 	float totalPageNum;
 
-	//임시 변수
-    const float constFValue = 0f;
-
 	//전체 레벨 슬롯 삭제
 	public void ClearLevelList()
 	{

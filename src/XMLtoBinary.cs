@@ -54,11 +54,6 @@ public class XMLtoBinary : MonoBehaviour
 
 
 
-    public XMLtoBinary()
-    {
-    }
-
-
     public void XMLdesrialize()
     {
         // All three tables are replaced before the null check below, so a missing asset leaves
